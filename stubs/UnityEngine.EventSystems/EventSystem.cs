@@ -1,0 +1,43 @@
+// Stand-in for part of the Unity engine (UnityEngine.EventSystems), written for this project's
+// tests and example host; no renderer, plain. The host sends pointer events itself.
+namespace UnityEngine.EventSystems;
+
+public interface IEventSystemHandler { }
+
+public interface IPointerEnterHandler : IEventSystemHandler
+{
+    void OnPointerEnter(PointerEventData eventData);
+}
+
+public interface IPointerExitHandler : IEventSystemHandler
+{
+    void OnPointerExit(PointerEventData eventData);
+}
+
+public interface IPointerClickHandler : IEventSystemHandler
+{
+    void OnPointerClick(PointerEventData eventData);
+}
+
+public class BaseEventData { }
+
+/// <summary>The scene's event system; the last one awoken is current.</summary>
+public class EventSystem : MonoBehaviour
+{
+    public static EventSystem current { get; set; }
+
+    private void Awake() => current = this;
+}
+
+/// <summary>What a pointer event is about.</summary>
+public class PointerEventData : BaseEventData
+{
+    public enum InputButton { Left, Right, Middle }
+
+    /// <summary>The event system is not kept; it only matches the engine's signature.</summary>
+    public PointerEventData(EventSystem eventSystem) { }
+
+    public InputButton button { get; set; }
+    public Vector2 position { get; set; }
+    public GameObject pointerEnter { get; set; }
+}
