@@ -264,6 +264,8 @@ namespace Example
         {
             if (what == "star")
             {
+                // The pointer moves onto the star to click it.
+                _hovering = true;
                 Point();
                 if (_hovered.Count == 0 || !Send<IPointerClickHandler>(_hovered, h => h.OnPointerClick(new PointerEventData(null))))
                 {

@@ -62,6 +62,12 @@ public class StationExtension : MonoBehaviour
         m_allExtensions.Add(this);
     }
 
+    /// <summary>A newly placed extension attaches to its station at once.</summary>
+    private void Start()
+    {
+        CraftingStation.Nearest(this)?.Attach(this);
+    }
+
     private void OnDestroy()
     {
         m_allExtensions.Remove(this);
@@ -104,10 +110,9 @@ public class CraftingStation : MonoBehaviour
             m_attachedExtensions.Clear();
             foreach (StationExtension extension in StationExtension.m_allExtensions)
             {
-                if (extension.m_craftingStation.m_name == m_name && Nearest(extension) == this
-                    && !m_attachedExtensions.Exists(e => e.m_piece.m_name == extension.m_piece.m_name))
+                if (Nearest(extension) == this)
                 {
-                    m_attachedExtensions.Add(extension);
+                    Attach(extension);
                 }
             }
         }
@@ -142,7 +147,17 @@ public class CraftingStation : MonoBehaviour
         return m_allStations.Find(s => s.m_name == name && Vector3.Distance(s.transform.position, point) <= s.m_rangeBuild);
     }
 
-    private static CraftingStation Nearest(StationExtension extension)
+    /// <summary>Counts the extension unless one of its kind already counts.</summary>
+    internal void Attach(StationExtension extension)
+    {
+        if (!m_attachedExtensions.Exists(e => e.m_piece.m_name == extension.m_piece.m_name))
+        {
+            m_attachedExtensions.Add(extension);
+        }
+    }
+
+    /// <summary>The station of the extension's kind nearest to it within its reach, or null.</summary>
+    internal static CraftingStation Nearest(StationExtension extension)
     {
         CraftingStation nearest = null;
         float best = extension.m_maxStationDistance;
