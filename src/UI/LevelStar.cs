@@ -139,6 +139,8 @@ namespace JALVATOR.StationUpgrade.UI
         static void Hide()
         {
             SetActive(_hit, false);
+            // The star's own tooltip works again while the hit layer is away.
+            if (_tooltip != null) _tooltip.enabled = true;
             StarTip.Hide();
             RestoreColor();
             Hovered = false;
