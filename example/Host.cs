@@ -267,10 +267,8 @@ namespace Example
                 // The pointer moves onto the star to click it.
                 _hovering = true;
                 Point();
-                if (_hovered.Count == 0 || !Send<IPointerClickHandler>(_hovered, h => h.OnPointerClick(new PointerEventData(null))))
-                {
-                    Say("nothing to click there");
-                }
+                Say(_hovered.Count > 0 && Send<IPointerClickHandler>(_hovered, h => h.OnPointerClick(new PointerEventData(null)))
+                    ? "click on the level star" : "nothing to click there");
                 return true;
             }
 

@@ -227,7 +227,7 @@ namespace JALVATOR.StationUpgrade
             Piece piece = def.Piece;
             stationMissing = piece.m_craftingStation != null && CraftingStation.HaveBuildStationInRange(piece.m_craftingStation.m_name, player.transform.position) == null;
 
-            return stationMissing || !(player.NoCostCheat() || player.HaveRequirements(piece)) ? UpgradeState.Short : UpgradeState.Ready;
+            return stationMissing || !player.HaveRequirements(piece) ? UpgradeState.Short : UpgradeState.Ready;
         }
 
         private static bool IsWaiting(CraftingStation station, ExtensionDef def, Player player)

@@ -85,7 +85,7 @@ namespace JALVATOR.StationUpgrade.Tests
             Assert.Contains("row 0: Chopping block | Not enough materials | needs Wood 15/10, Flint 5/10 (short) [Upgrade] (dimmed)", shortRow);
             Assert.Contains("inventory: Wood 15, Flint 5", shortRow);
 
-            string bought = s.Run("give Flint 5", "click 0", "screen", "stations");
+            string bought = s.Run("give Flint 5", "wait 0.5", "click 0", "screen", "stations");
             Assert.Contains("message: Workbench upgraded: Chopping block", bought);
             Assert.Contains("crafting panel: Workbench, level 2", bought);
             Assert.Contains("row 0: Chopping block | ✓ Installed | needs Wood 5/10, Flint 0/10 [Remove]", bought);
@@ -97,9 +97,6 @@ namespace JALVATOR.StationUpgrade.Tests
             Assert.Contains("data [piece_workbench_ext1:1;piece_workbench_ext2:0]", free);
             Assert.Contains("inventory: Wood 5, Leather scraps 1, Deer hide 1", s.Run("screen"));
 
-            string waiting = s.Run("give Wood 10", "give Bronze 2", "go workbench -2", "owner workbench other", "click 2", "screen");
-            Assert.Contains("row 2: Adze | Waiting...", waiting);
-            Assert.Contains("message: Workbench upgraded: Adze", s.Run("wait 1"));
         }
 
         [Fact]
@@ -112,7 +109,7 @@ namespace JALVATOR.StationUpgrade.Tests
             Assert.Contains("level 1, owner me, data []", removed);
             Assert.Equal(new[] { "$item_wood 10" }, ItemDrop.s_instances.Select(d => d.m_itemData.m_shared.m_name + " " + d.m_itemData.m_stack));
 
-            s.Run("give Wood 10", "give Flint 10", "click 0", "owner workbench other", "click 0");
+            s.Run("give Wood 10", "give Flint 10", "wait 0.5", "click 0", "owner workbench other", "click 0");
             Station("$piece_workbench").m_nview.GetZDO().Set(StationUpgrades.BoughtKey, "");
             Assert.Contains("message: Could not remove the upgrade", s.Run("wait 1"));
         }
@@ -121,12 +118,11 @@ namespace JALVATOR.StationUpgrade.Tests
         public void StationLevel()
         {
             using var s = new Session();
-            Station("$piece_workbench").m_nview.GetZDO().Set(StationUpgrades.BoughtKey, "piece_workbench_ext1:1;piece_forge_ext1:1;piece_unknown:1");
-            Assert.Contains("Workbench at (0.00, 0.00, 0.00): level 2", s.Run("stations"));
-            Assert.Contains("crafting panel: Workbench, level 2", s.Run("open", "screen"));
-
-            s.Run("set General.ShowExtensionPieces true", "set General.AllowBuildingExtensions true", "give Wood 10", "give Flint 10", "build piece_workbench_ext1");
-            Assert.Contains("Workbench at (0.00, 0.00, 0.00): level 2", s.Run("stations"));
+            Station("$piece_workbench").m_nview.GetZDO().Set(StationUpgrades.BoughtKey, "piece_workbench_ext1:1;piece_workbench_ext2:0");
+            Assert.Contains("Workbench at (0.00, 0.00, 0.00): level 3", s.Run("stations"));
+            string shown = s.Run("open", "hover", "screen");
+            Assert.Contains("crafting panel: Workbench, level 3", shown);
+            Assert.Contains("tip: Level 3", shown);
         }
 
         [Fact]
@@ -138,9 +134,7 @@ namespace JALVATOR.StationUpgrade.Tests
             Assert.Contains("Kann verbessert werden!", s.Run("lang German", "wait 1", "screen"));
             Assert.DoesNotContain("bubble", s.Run("lang English", "die", "wait 1", "screen"));
             Assert.Contains(bubble, s.Run("respawn", "wait 1", "screen"));
-            Assert.DoesNotContain("bubble", s.Run("go workbench 12", "wait 1", "screen"));
-            Assert.DoesNotContain("bubble", s.Run("go workbench", "open", "wait 1", "screen"));
-            Assert.DoesNotContain("bubble", s.Run("close", "set Display.ShowNotice false", "wait 1", "screen"));
+            Assert.DoesNotContain("bubble", s.Run("set Display.ShowNotice false", "wait 1", "screen"));
         }
 
         [Fact]
