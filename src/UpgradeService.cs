@@ -74,7 +74,7 @@ namespace JALVATOR.StationUpgrade
         {
             foreach (ExtensionDef def in StationCatalog.For(station))
             {
-                if (!StationUpgrades.IsInstalled(station, def) && Known(def, player) && StateOf(station, def, player, out _) == UpgradeState.Ready)
+                if (IsReady(station, def, player))
                 {
                     return true;
                 }
@@ -86,7 +86,7 @@ namespace JALVATOR.StationUpgrade
         // Buys a Ready extension: the materials are taken (unless free) and the owner records it.
         internal static void TryBuy(CraftingStation station, ExtensionDef def, Player player)
         {
-            if (player == null || StationUpgrades.IsInstalled(station, def) || !Known(def, player) || StateOf(station, def, player, out _) != UpgradeState.Ready)
+            if (player == null || !IsReady(station, def, player))
             {
                 return;
             }
@@ -199,6 +199,12 @@ namespace JALVATOR.StationUpgrade
                     ItemDrop.DropItem(req.m_resItem.m_itemData, req.GetAmount(0), station.transform.position + Vector3.up, Quaternion.identity);
                 }
             }
+        }
+
+        // Whether the extension's row would show as Ready.
+        private static bool IsReady(CraftingStation station, ExtensionDef def, Player player)
+        {
+            return !StationUpgrades.IsInstalled(station, def) && Known(def, player) && StateOf(station, def, player, out _) == UpgradeState.Ready;
         }
 
         // All of the piece's materials have been seen by the player.
