@@ -59,18 +59,17 @@ namespace JALVATOR.StationUpgrade.Tests
         public void UpgradeWindow()
         {
             using var s = new Session();
-            InventoryGui gui = InventoryGui.instance;
             string empty = s.Run("open", "click star", "screen");
             Assert.Contains("window: Station upgrades   Level 1 [Back]", empty);
             Assert.Contains("No upgrades yet: they unlock as you discover their materials", empty);
-            Assert.Equal(0f, gui.m_crafting.Find("CraftButton").GetComponent<CanvasGroup>().alpha);
+            Assert.Contains("crafting parts shown: Bkg, TitlePanel, LevelRoot\n", empty);
 
             string rows = s.Run("give Wood 15", "give Bronze 1", "wait 0.5", "screen");
             Assert.Contains("row 0: Adze | Needs Forge nearby | needs Wood 15/10, Bronze 1/2 (short) [Upgrade] (dimmed)", rows);
             Assert.DoesNotContain("Chopping block", rows);
 
             Assert.DoesNotContain("window:", s.Run("click back", "screen"));
-            Assert.Null(gui.m_crafting.Find("CraftButton").GetComponent<CanvasGroup>());
+            Assert.Contains("crafting parts shown: Bkg, TitlePanel, LevelRoot, Tabs, RecipeList, Description, Requirements, CraftButton", s.Run("screen"));
             Assert.Contains("window:", s.Run("click star", "screen"));
             Assert.DoesNotContain("window:", s.Run("click star", "screen"));
             Assert.DoesNotContain("window:", s.Run("click star", "close", "open", "screen"));
