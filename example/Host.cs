@@ -222,7 +222,7 @@ namespace Example
             {
                 Say($"crafting panel: {gui.m_craftingStationName.text}" + (gui.m_craftingStationLevelRoot.gameObject.activeInHierarchy ? ", level " + gui.m_craftingStationLevel.text : ""));
                 Say("crafting parts shown: " + string.Join(", ", Children(gui.m_crafting).Select(c => c.gameObject).Where(go => _gameUi.Contains(go) && Visible(go)).Select(go => go.name)));
-                IEnumerable<GameObject> added = gui.m_inventoryRoot.GetComponentsInChildren<Transform>().Select(t => t.gameObject).Where(go => !_gameUi.Contains(go) && Visible(go));
+                List<GameObject> added = gui.m_inventoryRoot.GetComponentsInChildren<Transform>().Select(t => t.gameObject).Where(go => !_gameUi.Contains(go) && Visible(go)).ToList();
                 if (UITooltip.m_current != null && UITooltip.m_current.isActiveAndEnabled)
                 {
                     Say("star tip: " + Name(UITooltip.m_current.m_text));
