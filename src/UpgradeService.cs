@@ -97,13 +97,14 @@ namespace JALVATOR.StationUpgrade
                 player.ConsumeResources(def.Piece.m_resources, 0);
             }
 
+            var request = new Request { Station = station, Def = def, Player = player, Paid = paid };
             if (station.m_nview.IsOwner())
             {
-                Bought(new Request { Station = station, Def = def, Player = player, Paid = paid }, StationUpgrades.ApplyOnOwner(station, def.Prefab, paid));
+                Bought(request, StationUpgrades.ApplyOnOwner(station, def.Prefab, paid));
                 return;
             }
 
-            Waiting.Add(new Request { Station = station, Def = def, Player = player, Paid = paid });
+            Waiting.Add(request);
             station.m_nview.InvokeRPC(BuyRpc, def.Prefab, paid);
         }
 
@@ -115,14 +116,15 @@ namespace JALVATOR.StationUpgrade
                 return;
             }
 
+            var request = new Request { Station = station, Def = def, Player = player, Removal = true };
             if (station.m_nview.IsOwner())
             {
-                bool removed = StationUpgrades.RemoveOnOwner(station, def.Prefab, out bool paid);
-                Removed(new Request { Station = station, Def = def, Player = player, Paid = paid, Removal = true }, removed);
+                bool removed = StationUpgrades.RemoveOnOwner(station, def.Prefab, out request.Paid);
+                Removed(request, removed);
                 return;
             }
 
-            Waiting.Add(new Request { Station = station, Def = def, Player = player, Removal = true });
+            Waiting.Add(request);
             station.m_nview.InvokeRPC(RemoveRpc, def.Prefab);
         }
 
