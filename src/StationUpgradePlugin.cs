@@ -75,6 +75,7 @@ namespace JALVATOR.StationUpgrade
 
             // The menu the config decides on is a list the game caches - rebuild it when the value changes.
             ModConfig.ShowExtensionPieces.SettingChanged += delegate { Player.m_localPlayer?.UpdateAvailablePiecesList(); };
+            ModConfig.AllowBuildingExtensions.SettingChanged += delegate { Player.m_localPlayer?.UpdateAvailablePiecesList(); };
 
             _harmony = new Harmony("jalvator.stationupgrade");
             _harmony.PatchAll(Assembly.GetExecutingAssembly());

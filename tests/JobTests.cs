@@ -162,7 +162,8 @@ namespace JALVATOR.StationUpgrade.Tests
             Assert.Contains("Chopping block: Made in the station's window (Workbench): click its level star", off);
             Assert.Contains("the Chopping block can't be placed", off);
 
-            string on = s.Run("set General.AllowBuildingExtensions true", "build piece_workbench_ext1", "open", "click star", "screen");
+            Assert.Contains("Chopping block: Raises the level of the station next to it", s.Run("set General.AllowBuildingExtensions true", "menu"));
+            string on = s.Run("build piece_workbench_ext1", "open", "click star", "screen");
             Assert.Contains("placed the Chopping block", on);
             Assert.Contains("crafting panel: Workbench, level 2", on);
             Assert.Contains("row 0: Chopping block | ✓ Built next to it", on);
