@@ -1,5 +1,5 @@
 // Stand-in for the mod loader's plugin base class and attributes (BepInEx), written for this
-// project's tests and example host: the plugin gets a console logger and its own .cfg file.
+// project's tests and example host: the plugin gets a logger and its own .cfg file.
 using System;
 using System.IO;
 using System.Reflection;
@@ -21,24 +21,15 @@ namespace BepInEx
         public BepInPlugin(string GUID, string Name, string Version)
         {
             this.GUID = GUID;
-            this.Name = Name;
-            this.Version = new Version(Version);
         }
 
         public string GUID { get; }
-        public string Name { get; }
-        public Version Version { get; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class BepInDependency : Attribute
     {
-        public BepInDependency(string DependencyGUID)
-        {
-            this.DependencyGUID = DependencyGUID;
-        }
-
-        public string DependencyGUID { get; }
+        public BepInDependency(string DependencyGUID) { }
     }
 
     /// <summary>A plugin: the loader adds it to a GameObject, so Awake, Update and OnDestroy reach it.</summary>
@@ -47,7 +38,7 @@ namespace BepInEx
         protected BaseUnityPlugin()
         {
             BepInPlugin info = GetType().GetCustomAttribute<BepInPlugin>();
-            Logger = new ManualLogSource(info.Name);
+            Logger = new ManualLogSource();
             Config = new ConfigFile(Path.Combine(Paths.ConfigPath, info.GUID + ".cfg"), true);
         }
 

@@ -120,6 +120,4 @@ public class ObjectDB : MonoBehaviour
             instance = null;
         }
     }
-
-    public GameObject GetItemPrefab(string name) => m_items.Find(item => item.name == name);
 }

@@ -6,11 +6,11 @@ using UnityEngine.UI;
 
 namespace TMPro;
 
-public enum TextAlignmentOptions { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+public enum TextAlignmentOptions { Left, Center, Right }
 
 public enum TextWrappingModes { NoWrap, Normal }
 
-public enum TextOverflowModes { Overflow, Ellipsis, Truncate }
+public enum TextOverflowModes { Overflow, Ellipsis }
 
 /// <summary>A font; holds nothing here.</summary>
 public class TMP_FontAsset : UnityEngine.Object { }

@@ -21,23 +21,16 @@ public interface IPointerClickHandler : IEventSystemHandler
 
 public class BaseEventData { }
 
-/// <summary>The scene's event system; the last one awoken is current.</summary>
-public class EventSystem : MonoBehaviour
-{
-    public static EventSystem current { get; set; }
-
-    private void Awake() => current = this;
-}
+/// <summary>The scene's event system; the host sends the events itself.</summary>
+public class EventSystem : MonoBehaviour { }
 
 /// <summary>What a pointer event is about.</summary>
 public class PointerEventData : BaseEventData
 {
-    public enum InputButton { Left, Right, Middle }
+    public enum InputButton { Left }
 
     /// <summary>The event system is not kept; it only matches the engine's signature.</summary>
     public PointerEventData(EventSystem eventSystem) { }
 
     public InputButton button { get; set; }
-    public Vector2 position { get; set; }
-    public GameObject pointerEnter { get; set; }
 }

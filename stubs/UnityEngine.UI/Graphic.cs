@@ -18,7 +18,7 @@ public class MaskableGraphic : Graphic { }
 /// <summary>Draws a sprite.</summary>
 public class Image : MaskableGraphic
 {
-    public enum Type { Simple, Sliced, Tiled, Filled }
+    public enum Type { Sliced }
 
     public Sprite sprite { get; set; }
     public Type type { get; set; }

@@ -5,9 +5,9 @@ namespace UnityEngine.UI;
 /// <summary>A scrolling view; only its settings and velocity are kept.</summary>
 public class ScrollRect : Behaviour
 {
-    public enum MovementType { Unrestricted, Elastic, Clamped }
+    public enum MovementType { Elastic, Clamped }
 
-    public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
+    public enum ScrollbarVisibility { AutoHide }
 
     public RectTransform content { get; set; }
     public RectTransform viewport { get; set; }

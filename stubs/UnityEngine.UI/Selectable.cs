@@ -50,31 +50,16 @@ public class Button : Selectable, IPointerClickHandler
     }
 }
 
-/// <summary>A scrollbar; value runs from 0 to 1.</summary>
+/// <summary>A scrollbar; nothing here moves it.</summary>
 public class Scrollbar : Selectable
 {
-    public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+    public enum Direction { BottomToTop }
 
     public class ScrollEvent : UnityEvent<float> { }
-
-    private float _value;
 
     public Direction direction { get; set; }
 
     public RectTransform handleRect { get; set; }
 
     public ScrollEvent onValueChanged { get; set; } = new();
-
-    /// <summary>Clamped to 0..1; a change is sent to onValueChanged.</summary>
-    public float value
-    {
-        get => _value;
-        set
-        {
-            value = Mathf.Clamp01(value);
-            if (value == _value) return;
-            _value = value;
-            onValueChanged.Invoke(value);
-        }
-    }
 }

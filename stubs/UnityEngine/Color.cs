@@ -1,7 +1,6 @@
 // Stand-in for part of the Unity engine (Color, Color32), written for this project's tests and
 // example host; no renderer, plain.
 using System;
-using System.Globalization;
 
 namespace UnityEngine;
 
@@ -24,11 +23,7 @@ public struct Color : IEquatable<Color>
     public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
     public static Color white => new(1f, 1f, 1f, 1f);
-    public static Color black => new(0f, 0f, 0f, 1f);
     public static Color red => new(1f, 0f, 0f, 1f);
-    public static Color green => new(0f, 1f, 0f, 1f);
-    public static Color gray => new(0.5f, 0.5f, 0.5f, 1f);
-    public static Color clear => new(0f, 0f, 0f, 0f);
 
     /// <summary>From a to b by t, with t clamped to 0..1.</summary>
     public static Color Lerp(Color a, Color b, float t)
@@ -48,7 +43,6 @@ public struct Color : IEquatable<Color>
     public bool Equals(Color other) => r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);
     public override bool Equals(object obj) => obj is Color c && Equals(c);
     public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-    public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
 }
 
 /// <summary>A color with byte channels.</summary>

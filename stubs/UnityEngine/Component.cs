@@ -20,8 +20,6 @@ public class Component : Object
 
     public T GetComponent<T>() => _gameObject.GetComponent<T>();
 
-    public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-
     public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
 
     public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);

@@ -1,6 +1,5 @@
-// Stand-in for part of the Unity engine (the player loop, Time, Debug), written for this project's
+// Stand-in for part of the Unity engine (the player loop, Time), written for this project's
 // tests and example host; no renderer, plain.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine;
@@ -15,11 +14,9 @@ public static class Frames
     /// <summary>Moves Time on by one frame, then runs Start (once) and Update on every running script.</summary>
     public static void Step(float deltaTime)
     {
-        Time.unscaledDeltaTime = deltaTime;
         Time.deltaTime = deltaTime * Time.timeScale;
         Time.unscaledTime += deltaTime;
         Time.time += Time.deltaTime;
-        Time.frameCount++;
         Prune();
         foreach (MonoBehaviour b in Behaviours.ToArray())
         {
@@ -59,20 +56,6 @@ public static class Time
 
     public static float deltaTime { get; internal set; }
 
-    public static float unscaledDeltaTime { get; internal set; }
-
     /// <summary>Multiplies deltaTime; 1 by default.</summary>
     public static float timeScale { get; set; } = 1f;
-
-    public static int frameCount { get; internal set; }
-}
-
-/// <summary>Logging to the console.</summary>
-public static class Debug
-{
-    public static void Log(object message) => Console.WriteLine(message);
-
-    public static void LogWarning(object message) => Console.Error.WriteLine(message);
-
-    public static void LogError(object message) => Console.Error.WriteLine(message);
 }

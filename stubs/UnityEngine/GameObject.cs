@@ -12,8 +12,6 @@ public sealed class GameObject : Object
     internal Transform _transform;
     private bool _activeSelf = true;
 
-    public GameObject() : this("New Game Object") { }
-
     public GameObject(string name) : this(name, Type.EmptyTypes) { }
 
     /// <summary>Makes the object with the given components; typeof(RectTransform) makes its transform a RectTransform.</summary>
@@ -74,13 +72,6 @@ public sealed class GameObject : Object
         foreach (Component c in _components)
             if (c is T t) return t;
         return default;
-    }
-
-    public Component GetComponent(Type type)
-    {
-        foreach (Component c in _components)
-            if (type.IsInstanceOfType(c)) return c;
-        return null;
     }
 
     public T[] GetComponents<T>() => Collect<T>(_components);

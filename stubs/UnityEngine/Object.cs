@@ -19,8 +19,6 @@ public class Object
     /// <summary>The object's name.</summary>
     public virtual string name { get => _name; set => _name = value; }
 
-    public override string ToString() => name;
-
     private static bool IsNull(Object o) => o is null || o.destroyed;
 
     /// <summary>Null and destroyed objects are equal; otherwise reference equality.</summary>
@@ -55,19 +53,10 @@ public class Object
         }
     }
 
-    /// <summary>As <see cref="Destroy(Object)"/>; the delay is ignored.</summary>
-    public static void Destroy(Object obj, float t) => Destroy(obj);
-
     /// <summary>Destroys the object at once.</summary>
     public static void DestroyImmediate(Object obj) => Destroy(obj);
 
-    /// <summary>Copies the object (for a GameObject or Component, its whole GameObject tree) as a root.</summary>
-    public static T Instantiate<T>(T original) where T : Object => (T)Copy(original, null, false, null, default);
-
-    /// <summary>Copies the object under <paramref name="parent"/>, keeping its local values.</summary>
-    public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Copy(original, parent, false, null, default);
-
-    /// <summary>Copies the object under <paramref name="parent"/>; keeps the world position when asked.</summary>
+    /// <summary>Copies the object (for a GameObject or Component, its whole GameObject tree) under <paramref name="parent"/>; keeps the world position when asked.</summary>
     public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
         => (T)Copy(original, parent, instantiateInWorldSpace, null, default);
 

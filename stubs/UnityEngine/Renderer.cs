@@ -5,8 +5,6 @@ namespace UnityEngine;
 /// <summary>Something drawn in the world; only its box is kept.</summary>
 public class Renderer : Component
 {
-    public bool enabled { get; set; } = true;
-
     /// <summary>The box in the object's own space.</summary>
     public Bounds localBounds { get; set; }
 

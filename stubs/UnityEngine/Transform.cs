@@ -22,11 +22,6 @@ public class Transform : Component
 
     public Quaternion localRotation { get; set; } = Quaternion.identity;
 
-    /// <summary>Same value as localRotation (no rotation maths).</summary>
-    public Quaternion rotation { get => localRotation; set => localRotation = value; }
-
-    public Vector3 forward => Vector3.forward;
-
     /// <summary>The parent; setting it keeps the world position.</summary>
     public Transform parent { get => _parent; set => SetParent(value, true); }
 
@@ -77,8 +72,6 @@ public class Transform : Component
         siblings.Remove(this);
         siblings.Insert(Math.Clamp(index, 0, siblings.Count), this);
     }
-
-    public void SetAsFirstSibling() => SetSiblingIndex(0);
 
     public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 

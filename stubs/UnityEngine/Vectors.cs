@@ -38,7 +38,6 @@ public struct Vector2 : IEquatable<Vector2>
     public bool Equals(Vector2 other) => x.Equals(other.x) && y.Equals(other.y);
     public override bool Equals(object obj) => obj is Vector2 v && Equals(v);
     public override int GetHashCode() => HashCode.Combine(x, y);
-    public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
 }
 
 /// <summary>A 3D vector. == allows a tiny difference.</summary>
@@ -55,27 +54,12 @@ public struct Vector3 : IEquatable<Vector3>
         this.z = z;
     }
 
-    public Vector3(float x, float y) : this(x, y, 0f) { }
-
     public static Vector3 zero => new(0f, 0f, 0f);
     public static Vector3 one => new(1f, 1f, 1f);
     public static Vector3 up => new(0f, 1f, 0f);
-    public static Vector3 down => new(0f, -1f, 0f);
-    public static Vector3 forward => new(0f, 0f, 1f);
-    public static Vector3 right => new(1f, 0f, 0f);
 
     public float sqrMagnitude => x * x + y * y + z * z;
     public float magnitude => MathF.Sqrt(sqrMagnitude);
-
-    /// <summary>This vector with length 1, or zero when it is too short to tell a direction.</summary>
-    public Vector3 normalized
-    {
-        get
-        {
-            float m = magnitude;
-            return m > 1e-5f ? this / m : zero;
-        }
-    }
 
     public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 
@@ -137,13 +121,9 @@ public struct Rect
     public float width { get; set; }
     public float height { get; set; }
 
-    public float xMin => x;
-    public float yMin => y;
     public float xMax => x + width;
     public float yMax => y + height;
-    public Vector2 position => new(x, y);
     public Vector2 size => new(width, height);
-    public Vector2 center => new(x + width / 2f, y + height / 2f);
 }
 
 /// <summary>An axis-aligned box given by its center and size.</summary>
@@ -159,6 +139,5 @@ public struct Bounds
     public Vector3 size { get; set; }
 
     public Vector3 extents => size * 0.5f;
-    public Vector3 min => center - extents;
     public Vector3 max => center + extents;
 }
