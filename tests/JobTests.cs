@@ -10,8 +10,6 @@ namespace JALVATOR.StationUpgrade.Tests
     /// <summary>One test per job of the plugin, through the example's host as a player runs it.</summary>
     public class JobTests
     {
-        private static CraftingStation Station(string name) => CraftingStation.m_allStations.First(s => s.m_name == name);
-
         [Fact]
         public void LoadAndUnload()
         {
@@ -37,7 +35,7 @@ namespace JALVATOR.StationUpgrade.Tests
             Assert.Empty(Chat.instance.m_npcTexts);
             Assert.Equal("$piece_ext_description", block.m_description);
             Assert.All(Harmony.GetAllPatchedMethods(), m => Assert.Empty(Harmony.GetPatchInfo(m).Owners));
-            var rpcs = (IDictionary)typeof(ZNetView).GetField("m_functions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Station("$piece_workbench").m_nview);
+            var rpcs = (IDictionary)typeof(ZNetView).GetField("m_functions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(At.Bench.m_nview);
             Assert.Empty(rpcs);
         }
 
@@ -95,7 +93,6 @@ namespace JALVATOR.StationUpgrade.Tests
             Assert.Contains("row 1: Tanning rack | Free | needs Wood 5/10, Leather scraps 1/10, Deer hide 1/2 [Upgrade]", free);
             Assert.Contains("data [piece_workbench_ext1:1;piece_workbench_ext2:0]", free);
             Assert.Contains("inventory: Wood 5, Leather scraps 1, Deer hide 1", s.Run("screen"));
-
         }
 
         [Fact]
@@ -109,7 +106,7 @@ namespace JALVATOR.StationUpgrade.Tests
             Assert.Equal(new[] { "$item_wood 10" }, ItemDrop.s_instances.Select(d => d.m_itemData.m_shared.m_name + " " + d.m_itemData.m_stack));
 
             s.Run("give Wood 10", "give Flint 10", "wait 0.5", "click 0", "owner workbench other", "click 0");
-            Station("$piece_workbench").m_nview.GetZDO().Set(StationUpgrades.BoughtKey, "");
+            At.Zdo(At.Bench).Set(StationUpgrades.BoughtKey, "");
             Assert.Contains("message: Could not remove the upgrade", s.Run("wait 1"));
         }
 
@@ -117,7 +114,7 @@ namespace JALVATOR.StationUpgrade.Tests
         public void StationLevel()
         {
             using var s = new Session();
-            Station("$piece_workbench").m_nview.GetZDO().Set(StationUpgrades.BoughtKey, "piece_workbench_ext1:1;piece_workbench_ext2:0");
+            At.Zdo(At.Bench).Set(StationUpgrades.BoughtKey, "piece_workbench_ext1:1;piece_workbench_ext2:0");
             Assert.Contains("Workbench at (0.00, 0.00, 0.00): level 3", s.Run("stations"));
             string shown = s.Run("open", "hover", "screen");
             Assert.Contains("crafting panel: Workbench, level 3", shown);
