@@ -241,7 +241,7 @@ namespace Example
                     foreach (Transform r in Children(window.content).Where(c => c.gameObject.activeSelf))
                     {
                         string reqs = string.Join(", ", Children(r).Where(c => c.gameObject.activeSelf && c.GetComponent<TMP_Text>() == null && c.GetComponent<Button>() == null && c.Find("res_amount") != null)
-                            .Select(c => Texts(c.gameObject).FirstOrDefault() + " " + c.Find("res_amount").GetComponent<TMP_Text>().text + (c.Find("res_amount").GetComponent<TMP_Text>().color == Color.red ? " (short)" : "")));
+                            .Select(Requirement));
                         Say($"  row {row++}: {string.Join(" | ", Children(r).Where(c => c.gameObject.activeSelf && c.GetComponent<TMP_Text>() != null).Select(c => Plain(c.GetComponent<TMP_Text>().text)).Where(t => t.Length > 0))} | needs {reqs} {string.Join(" ", Buttons(r.gameObject, null))}");
                     }
                     foreach (TMP_Text empty in Children(window.viewport).Select(c => c.GetComponent<TMP_Text>()).Where(t => t != null && t.gameObject.activeSelf))
@@ -410,6 +410,13 @@ namespace Example
             return root.GetComponentsInChildren<Button>()
                 .Where(b => except == null || !Under(b.transform, except))
                 .Select(b => $"[{b.GetComponentInChildren<TMP_Text>().text}]" + (b.IsInteractable() ? "" : " (dimmed)"));
+        }
+
+        // A requirement slot: the item's name, have/need, and "(short)" when the amount is red.
+        private static string Requirement(Transform slot)
+        {
+            TMP_Text amount = slot.Find("res_amount").GetComponent<TMP_Text>();
+            return Texts(slot.gameObject).FirstOrDefault() + " " + amount.text + (amount.color == Color.red ? " (short)" : "");
         }
 
         private static string Plain(string text) => Regex.Replace(text ?? "", "<[^>]*>", "").Replace("\n", " / ");
