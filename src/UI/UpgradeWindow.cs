@@ -422,7 +422,8 @@ internal static class UpgradeWindow
         _scroll.horizontal = false;
         _scroll.vertical = true;
         _scroll.movementType = ScrollRect.MovementType.Clamped;
-        _scroll.scrollSensitivity = 2040f;
+        // One notch of the wheel moves the list by one row.
+        _scroll.scrollSensitivity = RowHeight + RowGap;
         _scroll.inertia = false;
         _scroll.verticalScrollbar = CloneScrollbar(gui, page);
         _scroll.verticalScrollbarVisibility = ScrollRect.ScrollbarVisibility.AutoHide;
