@@ -153,7 +153,7 @@ internal static class UpgradeWindow
             // Skips the kept frame pieces, the level display, this page's own objects and children
             // already hidden. Without the last check a repeat call would record alpha 0 as the
             // original and the restore would leave the child invisible.
-            if (Keep.Contains(child.name) || child == (Transform)_gui.m_craftingStationLevelRoot || child.name.StartsWith("JALVATOR_StationUpgrade") || IsHidden(child))
+            if (Keep.Contains(child.name) || child == _gui.m_craftingStationLevelRoot || child.name.StartsWith("JALVATOR_StationUpgrade") || IsHidden(child))
             {
                 continue;
             }
@@ -262,7 +262,7 @@ internal static class UpgradeWindow
         bool removable = installed && state.Bought;
         // False only for attached rows. With no button there, the status is centred vertically.
         // Otherwise it is pinned 24 below the row centre (96 - 72) under the button.
-        bool bought = !installed || removable;
+        bool hasButton = !installed || removable;
         SetActive(row.Buy.gameObject, !installed);
         SetActive(row.Remove.gameObject, removable);
         row.Buy.interactable = state.State == UpgradeState.Ready;
@@ -304,8 +304,8 @@ internal static class UpgradeWindow
                 break;
         }
         RectTransform status = row.Status.rectTransform;
-        status.anchoredPosition = new Vector2(-Side, bought ? -(RowHeight - 72f) : 0f);
-        status.pivot = new Vector2(1f, bought ? 1f : 0.5f);
+        status.anchoredPosition = new Vector2(-Side, hasButton ? -(RowHeight - 72f) : 0f);
+        status.pivot = new Vector2(1f, hasButton ? 1f : 0.5f);
         FillRequirements(row, state, player);
     }
 
