@@ -196,22 +196,20 @@ namespace JALVATOR.StationUpgrade.UI
             if (_glowSprite == null)
             {
                 const int size = 128;
-                Texture2D tex = new Texture2D(size, size, TextureFormat.RGBA32, false);
-                tex.wrapMode = TextureWrapMode.Clamp;
-                tex.name = "JALVATOR_StationUpgrade_Glow";
-                _glowTexture = tex;
+                _glowTexture = new Texture2D(size, size, TextureFormat.RGBA32, false);
+                _glowTexture.wrapMode = TextureWrapMode.Clamp;
+                _glowTexture.name = "JALVATOR_StationUpgrade_Glow";
                 Color32[] px = new Color32[size * size];
-                for (int x = 0; x < size; x++)
-                    for (int y = 0; y < size; y++)
+                for (int y = 0; y < size; y++)
+                    for (int x = 0; x < size; x++)
                     {
                         // Pixel centers map to about −0.99…0.99. r is clamped, so corners beyond
                         // the circle get alpha 0. The center has f ≈ 1, giving alpha ≈ 255.
-                        // Swapping x and y has no effect because the pattern is radial.
-                        float dx = (y + 0.5f) / size * 2f - 1f;
-                        float dy = (x + 0.5f) / size * 2f - 1f;
+                        float dx = (x + 0.5f) / size * 2f - 1f;
+                        float dy = (y + 0.5f) / size * 2f - 1f;
                         float r = Mathf.Clamp01(Mathf.Sqrt(dx * dx + dy * dy));
                         float f = 1f - Mathf.SmoothStep(0f, 1f, r);
-                        px[x * size + y] = new Color32(255, 255, 255, (byte)(255f * f * f));
+                        px[y * size + x] = new Color32(255, 255, 255, (byte)(255f * f * f));
                     }
                 _glowTexture.SetPixels32(px);
                 // Builds no mipmaps and drops the CPU copy, so the pixels cannot be read back
