@@ -11,7 +11,7 @@ namespace JALVATOR.StationUpgrade
     internal static class Translations
     {
         /// <summary>
-        /// Marks the add-on's own keys. Its 11 characters are cut off before the lookup, so
+        /// Marks the add-on's own keys. Its 13 characters are cut off before the lookup, so
         /// "$jalvator_su_free" is looked up as "free".
         /// </summary>
         private const string Prefix = "$jalvator_su_";
