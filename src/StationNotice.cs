@@ -76,7 +76,7 @@ namespace JALVATOR.StationUpgrade
                 if (ready && Shown.Add(station))
                 {
                     chat.SetNpcText(station.gameObject, Vector3.up * HeightOf(station), max + 10f, 0f,
-                        Translations.Text(station.m_name), Translations.Text("$jalvator_su_notice") + "\n" + "<size=80%>" + Translations.Text("$jalvator_su_noticehint") + "</size>", false);
+                        Translations.Text(station.m_name), Translations.Text("$jalvator_su_notice") + "\n<size=80%>" + Translations.Text("$jalvator_su_noticehint") + "</size>", false);
                 }
                 else if (!ready && Shown.Remove(station))
                 {

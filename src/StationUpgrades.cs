@@ -93,12 +93,11 @@ namespace JALVATOR.StationUpgrade
                 int sep = token.LastIndexOf(':');
                 string prefab = sep > 0 ? token.Substring(0, sep) : token;
 
-                var entry = new Entry
+                into.Add(new Entry
                 {
                     Prefab = prefab,
                     Paid = sep > 0 && token.Substring(sep + 1) == "1"
-                };
-                into.Add(entry);
+                });
             }
         }
 
