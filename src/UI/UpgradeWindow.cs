@@ -377,10 +377,10 @@ internal static class UpgradeWindow
         DestroyAll();
         _gui = gui;
         _reqTemplate = gui.m_recipeRequirementList[0];
-        Rect size = ((RectTransform)_reqTemplate.transform).rect;
+        Rect rect = ((RectTransform)_reqTemplate.transform).rect;
         // A template not yet laid out can report a height of 1 or less, so 64 by 64 is used
         // instead.
-        _reqSize = size.height > 1f ? size.size : new Vector2(64f, 64f);
+        _reqSize = rect.height > 1f ? rect.size : new Vector2(64f, 64f);
         _bodyFont = _reqTemplate.transform.Find("res_name")?.GetComponent<TMP_Text>() ?? gui.m_craftingStationName;
         _titleFont = gui.m_craftingStationName != null ? gui.m_craftingStationName : _bodyFont;
         _rowStyle = gui.m_recipeDecription != null ? gui.m_recipeDecription.transform.parent.GetComponent<Image>() : null;
